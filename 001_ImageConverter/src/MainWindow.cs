@@ -61,14 +61,14 @@ namespace ImageConverter
 
             
             BitmapDecoder decoder;
-            BitmapFrame  frame;
+            BitmapSource  frame;
 
             try
             {
-                 // PreservePixelFormat keeps the file's own format, so the 3-byte stepping below
-                 // only fits 24bpp sources.
+                 // The frame is converted to Bgr24, so the 3-byte stepping below fits every source
+                 // format.
                  decoder = BitmapDecoder.Create(new Uri(_filename, UriKind.RelativeOrAbsolute), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
-                frame = decoder.Frames[0];          
+                frame = new FormatConvertedBitmap(decoder.Frames[0], PixelFormats.Bgr24, null, 0);          
             }
             catch (Exception)
             {
@@ -207,7 +207,7 @@ namespace ImageConverter
         /// </summary>
         private string ArrayToCode(Array bytes)
 		{
-			StringBuilder sb = new StringBuilder("const uint16_t image[] PROGMEM = {");
+			StringBuilder sb = new StringBuilder("const " + (bytes is byte[] ? "uint8_t" : "uint16_t") + " image[] PROGMEM = {");
 			foreach (var _byte in bytes)
 			{
 				sb.Append("0x");

@@ -39,8 +39,10 @@ namespace ImageResizer
                 int width_new = (int)Math.Ceiling(width_original * (double)sngResizeFactor);
 
                 Bitmap bitmap = new Bitmap(image, new System.Drawing.Size(width_new, height_new));
+                image.Dispose();
 
                 bitmap.Save(fileout, ImageFormat.Bmp);
+                bitmap.Dispose();
 
                 Console.Write("OK\n");
             }
