@@ -153,7 +153,7 @@ namespace ImageConverter
 
         /// <summary>
         /// Expects 3 bytes per pixel in the order the decoder copies them. For 24bpp BMP in WPF
-        /// that is Bgr24, so "r" here holds blue and "b" holds red. Packed as red&lt;&lt;11 |
+        /// that is Bgr24, so blue comes first and red last. Packed as red&lt;&lt;11 |
         /// green&lt;&lt;5 | blue. Example: white (255,255,255) gives 0xFFFF.
         /// </summary>
         private ushort[] RGB24toRGB565(byte[] bytes)
@@ -164,11 +164,11 @@ namespace ImageConverter
             byte r, g, b;
             for (int i = 0; i < bytes.Length; i += 3)
             {
-                r = bytes[i];
+                b = bytes[i];
                 g = bytes[i + 1];
-                b = bytes[i + 2];
+                r = bytes[i + 2];
 
-                converted[pixelindex] = (ushort)(((b >> 3) & 0x1F) << 11 | ((g >> 2) & 0x3F) << 5 | ((r >> 3) & 0x1F));
+                converted[pixelindex] = (ushort)(((r >> 3) & 0x1F) << 11 | ((g >> 2) & 0x3F) << 5 | ((b >> 3) & 0x1F));
                  
 
                 pixelindex++;
@@ -189,9 +189,9 @@ namespace ImageConverter
             byte r, g, b;
             for (int i = 0; i < bytes.Length; i += 3)
             {
-                r = bytes[i];
+                b = bytes[i];
                 g = bytes[i + 1];
-                b = bytes[i + 2];
+                r = bytes[i + 2];
 
                 converted[pixelindex] = (byte)((r + g + b) / 3);
                  
