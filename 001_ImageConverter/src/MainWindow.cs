@@ -205,13 +205,13 @@ namespace ImageConverter
         /// Emits every element as unpadded hex, whatever the element type. An empty array would
         /// remove the opening brace instead of a trailing comma.
         /// </summary>
-        private string ArrayToCode(Array bytes)
+        private string ArrayToCode(Array values)
 		{
-			StringBuilder sb = new StringBuilder("const " + (bytes is byte[] ? "uint8_t" : "uint16_t") + " image[] PROGMEM = {");
-			foreach (var _byte in bytes)
+			StringBuilder sb = new StringBuilder("const " + (values is byte[] ? "uint8_t" : "uint16_t") + " image[] PROGMEM = {");
+			foreach (var value in values)
 			{
 				sb.Append("0x");
-				sb.Append((_byte as IFormattable).ToString("X",null)); 
+				sb.Append((value as IFormattable).ToString("X",null)); 
 				sb.Append(",");
 			}
 
